@@ -1,0 +1,171 @@
+/*
+ * Builds in code what a level file would hold, and gives input the way a player does; the example
+ * and the tests share it.
+ */
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes {
+	// A silent clip of the given length.
+	public static AudioClip Clip(string name, float seconds = 1) {
+		return AudioClip.Create(name, (int)(seconds * 1000), 1, 1000, false);
+	}
+
+	// Fills every clip field of a script, as the level file would.
+	static void Sounds(object script) {
+		foreach (FieldInfo f in script.GetType().GetFields()) {
+			if (f.FieldType == typeof(AudioClip)) {
+				f.SetValue(script, Clip(f.Name));
+			} else if (f.FieldType == typeof(AudioClip[])) {
+				f.SetValue(script, ((AudioClip[])f.GetValue(script)).Select((c, i) => Clip(f.Name + i, 0.5f)).ToArray());
+			}
+		}
+	}
+
+	public static GameObject Place(string name, Vector3 at, string tag = "Untagged") {
+		var go = new GameObject(name) { tag = tag };
+		go.transform.position = at;
+		return go;
+	}
+
+	public static GameObject Child(string name, GameObject parent, Vector3 local, string tag = "Untagged") {
+		GameObject go = Place(name, Vector3.zero, tag);
+		go.transform.parent = parent.transform;
+		go.transform.localPosition = local;
+		go.transform.localRotation = Quaternion.identity;
+		return go;
+	}
+
+	// A solid, seen box.
+	public static GameObject Box(string name, Vector3 at, Vector3 size, string tag = "Untagged") {
+		GameObject go = Place(name, at, tag);
+		go.transform.localScale = size;
+		go.AddComponent<Collider>();
+		go.AddComponent<Renderer>();
+		return go;
+	}
+
+	// The player with everything its script is handed, the voice and the subtitle line.
+	public static PlayerScript Player(Vector3 at) {
+		GameObject voice = Place("Voice", Vector3.zero, "Voice");
+		voice.AddComponent<AudioSource>();
+		Sounds(voice.AddComponent<VoiceScript>());
+		Place("Subtitle", Vector3.zero, "Subtitle").AddComponent<TextMesh>();
+
+		GameObject player = Place("Player", at, "Player");
+		player.transform.localScale = new Vector3(1, 2, 1);
+		player.AddComponent<Collider>();
+		player.AddComponent<AudioSource>();
+		var ps = player.AddComponent<PlayerScript>();
+		Sounds(ps);
+		ps.cm = player.AddComponent<CharacterMotor>();
+		ps.ml1 = player.AddComponent<MouseLook>();
+		GameObject cam = Child("Camera", player, new Vector3(0, 0.5f, 0));
+		cam.transform.localEulerAngles = new Vector3(25, 0, 0);
+		ps.cam = cam.AddComponent<Camera>();
+		ps.ml2 = cam.AddComponent<MouseLook>();
+		ps.levpoint = Child("Levpoint", cam, new Vector3(0, 0, 1.5f)).transform;
+		Child("HudCam", cam, Vector3.zero, "HudCam").AddComponent<Camera>().enabled = false;
+		Place("Parchcam", new Vector3(0, -100, 0), "Parchcam").AddComponent<Camera>().enabled = false;
+		GameObject spell = Child("Light spell", cam, new Vector3(0, 0, 0.5f));
+		Light light = spell.AddComponent<Light>();
+		light.enabled = false;
+		light.color = new Color(0.8f, 0.6f, 1);
+		ps.lightspell = spell.AddComponent<LightSpellScript>();
+		ps.spellloop = Child("Spell loop", cam, Vector3.zero).AddComponent<AudioSource>();
+		ps.spellloop.clip = Clip("spell loop");
+		ps.spellloop.loop = true;
+		ps.magicmeter = Child("Magic meter", cam, Vector3.zero).transform;
+		ps.staminameter = Child("Stamina meter", cam, Vector3.zero).transform;
+		ps.popuptext = Child("Popup", cam, Vector3.zero).AddComponent<TextMesh>();
+
+		GameObject guide = Box("Teleguide", new Vector3(0, -50, 0), Vector3.one);
+		ps.teleguide = guide.transform;
+		ps.teleview = guide.AddComponent<ParticleSystem>();
+		ps.teleburst = Child("Teleburst", guide, Vector3.zero).AddComponent<ParticleSystem>();
+		ps.telecharge = Child("Telecharge", player, Vector3.zero).AddComponent<ParticleSystem>();
+
+		ps.deathcam = Place("Deathcam", Vector3.zero);
+		ps.deathcam.AddComponent<Camera>().enabled = false;
+		ps.deathcam.AddComponent<Rigidbody>().isKinematic = true;
+		ps.dcredness = Child("Redness", ps.deathcam, Vector3.zero).transform;
+		ps.fadeoutcam = Fadeout();
+
+		ps.optmenu = Place("Options menu", Vector3.zero);
+		ps.msense = Child("Sensitivity", ps.optmenu, Vector3.zero).AddComponent<Slider>();
+		ps.minvert = Child("Invert", ps.optmenu, Vector3.zero).AddComponent<Toggle>();
+		ps.ssubt = Child("Subtitles", ps.optmenu, Vector3.zero).AddComponent<Toggle>();
+		ps.optmenu.SetActive(false);
+		ps.restmenu = Place("Rest menu", Vector3.zero);
+		ps.restmenu.SetActive(false);
+		ps.restcam = Place("Restcam", Vector3.zero).AddComponent<Camera>();
+		ps.restcam.enabled = false;
+		return ps;
+	}
+
+	// The fade-out prefab: a black overlay that starts clear.
+	public static GameObject Fadeout() {
+		GameObject fade = Place("Fadeout", Vector3.zero);
+		var fs = fade.AddComponent<FadeoutScript>();
+		fs.fader = Child("Fader", fade, Vector3.zero).AddComponent<Renderer>();
+		fs.fader.material.color = new Color(0, 0, 0, 0);
+		return Host.Prefab(fade);
+	}
+
+	// A locked door with its lock (taking the key named keyname) and its handle.
+	public static DoorScript Door(Vector3 at, string keyname) {
+		GameObject door = Place("Door", at);
+		GameObject lockobj = Child("Lock", door, Vector3.zero);
+		lockobj.transform.localScale = new Vector3(0.4f, 0.4f, 0.2f);
+		lockobj.AddComponent<Collider>();
+		lockobj.AddComponent<LockScript>().keyname = keyname;
+		GameObject handle = Child("Handle", door, new Vector3(0.5f, 0, 0), "DoorHandle");
+		handle.AddComponent<Renderer>();
+		handle.AddComponent<ParticleSystem>();
+		return door.AddComponent<DoorScript>();
+	}
+
+	// A body the player can lift.
+	public static GameObject Liftable(string name, Vector3 at) {
+		GameObject body = Box(name, at, Vector3.one * 0.3f, "Interactable");
+		body.AddComponent<Rigidbody>();
+		body.AddComponent<ParticleSystem>();
+		return body;
+	}
+
+	public class Level {
+		public PlayerScript player;
+		public DoorScript door;
+		public GameObject key;
+	}
+
+	// The example's level: a floor, the player, a locked door and its key on the floor.
+	public static Level Example() {
+		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20), "Floor");
+		var level = new Level { player = Player(new Vector3(0, 1, 0)) };
+		level.door = Door(new Vector3(0, level.player.levpoint.position.y, 5), "Key");
+		level.key = Liftable("Key", new Vector3(0, 0.15f, 1.5f));
+		level.key.AddComponent<ImpactScript>();
+		return level;
+	}
+
+	// Holds a button through one frame, then lets go for one.
+	public static void Press(string button) {
+		Input.SetButton(button, true);
+		Host.Step(0.02f);
+		Input.SetButton(button, false);
+		Host.Step(0.02f);
+	}
+
+	// Steps frames until the condition holds, for at most the given seconds.
+	public static bool Until(System.Func<bool> done, float seconds = 10) {
+		for (float t = 0; t < seconds; t += 0.02f) {
+			Host.Step(0.02f);
+			if (done()) {
+				return true;
+			}
+		}
+		return false;
+	}
+}
