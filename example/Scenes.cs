@@ -150,11 +150,40 @@ public static class Scenes {
 		return level;
 	}
 
+	// The main menu: its three panels, the level-select and nine continue buttons, the settings
+	// controls and the ambient camera.
+	public static MainMenuScript Menu() {
+		var menu = Place("Menu", Vector3.zero).AddComponent<MainMenuScript>();
+		menu.menumain = Place("Main panel", Vector3.zero);
+		menu.menuopt = Place("Options panel", Vector3.zero);
+		menu.menucont = Place("Continue panel", Vector3.zero);
+		menu.levbutton = Child("Level select", menu.menumain, Vector3.zero).AddComponent<Button>();
+		menu.msense = Child("Sensitivity", menu.menuopt, Vector3.zero).AddComponent<Slider>();
+		menu.minvert = Child("Invert", menu.menuopt, Vector3.zero).AddComponent<Toggle>();
+		menu.ssubt = Child("Subtitles", menu.menuopt, Vector3.zero).AddComponent<Toggle>();
+		for (int i = 0; i < 9; i++) {
+			menu.contbuttons[i] = Child("Level " + (6 + 2 * i), menu.menucont, Vector3.zero).AddComponent<Button>();
+		}
+		menu.menuopt.SetActive(false);
+		menu.menucont.SetActive(false);
+		menu.ambientcam = Place("Ambient camera", Vector3.zero).transform;
+		menu.ambientcam.gameObject.AddComponent<Camera>();
+		return menu;
+	}
+
 	// Holds a button through one frame, then lets go for one.
 	public static void Press(string button) {
 		Input.SetButton(button, true);
 		Host.Step(0.02f);
 		Input.SetButton(button, false);
+		Host.Step(0.02f);
+	}
+
+	// The same with a key.
+	public static void PressKey(string key) {
+		Input.SetKey(key, true);
+		Host.Step(0.02f);
+		Input.SetKey(key, false);
 		Host.Step(0.02f);
 	}
 

@@ -5,4 +5,9 @@ public abstract class Frames {
 	protected Frames() {
 		Host.Reset();
 	}
+
+	// Whether a sound with this clip is playing now.
+	protected static bool Playing(AudioClip clip) {
+		return Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip == clip);
+	}
 }
