@@ -134,6 +134,38 @@ public static class Scenes {
 		return body;
 	}
 
+	// A parchment with its twelve rune lines, and the twelve reading lines before the read camera.
+	public static ParchmentScript Parchment(Vector3 at, int pickupquote) {
+		GameObject parchment = Box("Parchment", at, new Vector3(0.3f, 0.05f, 0.3f), "Interactable");
+		var script = parchment.AddComponent<ParchmentScript>();
+		script.pickupquote = pickupquote;
+		Transform readcam = GameObject.FindGameObjectWithTag("Parchcam").transform;
+		for (int i = 1; i <= 12; i++) {
+			Child("Line" + i, parchment, Vector3.zero, "Runeline").AddComponent<TextMesh>().text = "rune line " + i;
+			Child("Line" + i, readcam.gameObject, new Vector3(0, -0.1f * i, 1), "Parchline").AddComponent<TextMesh>();
+		}
+		return script;
+	}
+
+	// The enemy with its eyes, chase music and sound, and its waypoints in order.
+	public static MiasmaScript Enemy(Vector3 at, params Vector3[] waypoints) {
+		GameObject enemy = Place("Miasma", at, "Miasma");
+		enemy.AddComponent<Renderer>();
+		enemy.AddComponent<ParticleSystem>();
+		enemy.AddComponent<AudioSource>();
+		var ms = enemy.AddComponent<MiasmaScript>();
+		GameObject eyes = Child("Fiery eyes", enemy, Vector3.zero);
+		eyes.AddComponent<AudioSource>();
+		ms.fieryeyes = eyes.transform;
+		ms.eye1 = Child("Eye 1", eyes, Vector3.zero).AddComponent<ParticleSystem>();
+		ms.eye2 = Child("Eye 2", eyes, Vector3.zero).AddComponent<ParticleSystem>();
+		ms.miasmasound = Child("Miasma sound", enemy, Vector3.zero).AddComponent<AudioSource>();
+		for (int i = 0; i < waypoints.Length; i++) {
+			Place("Waypoint " + i, waypoints[i], "Waypoint").AddComponent<WaypointScript>().wpid = i;
+		}
+		return ms;
+	}
+
 	public class Level {
 		public PlayerScript player;
 		public DoorScript door;
@@ -142,7 +174,7 @@ public static class Scenes {
 
 	// The example's level: a floor, the player, a locked door and its key on the floor.
 	public static Level Example() {
-		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20), "Floor");
+		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20));
 		var level = new Level { player = Player(new Vector3(0, 1, 0)) };
 		level.door = Door(new Vector3(0, level.player.levpoint.position.y, 5), "Key");
 		level.key = Liftable("Key", new Vector3(0, 0.15f, 1.5f));

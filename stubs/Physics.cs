@@ -13,6 +13,11 @@ namespace UnityEngine {
 			return new Vector3(Mathf.Abs(s.x), Mathf.Abs(s.y), Mathf.Abs(s.z)) / 2;
 		}
 
+		internal bool Holds(Vector3 p) {
+			Vector3 a = min, b = max;
+			return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
+		}
+
 		internal bool Overlaps(Vector3 lo, Vector3 hi) {
 			Vector3 a = min, b = max;
 			return lo.x < b.x && hi.x > a.x && lo.y < b.y && hi.y > a.y && lo.z < b.z && hi.z > a.z;
@@ -49,7 +54,9 @@ namespace UnityEngine {
 		internal const float step = 0.02f;
 		static readonly Vector3 gravity = new Vector3(0, -9.81f, 0);
 		internal static HashSet<(Collider, Collider)> ignored = new HashSet<(Collider, Collider)>();
+		// Pairs in touch: a pair that comes within skin of touching again is no new collision.
 		internal static HashSet<(Collider, Collider)> touching = new HashSet<(Collider, Collider)>();
+		const float skin = 0.1f;
 
 		public static void IgnoreCollision(Collider a, Collider b) {
 			ignored.Add((a, b));
@@ -85,16 +92,19 @@ namespace UnityEngine {
 				Vector3 e = (self.max - self.min) / 2;
 				bool blocked = false;
 				Vector3 v = rb.velocity;
-				foreach (Collider other in Overlapping(self, to, e)) {
-					Rigidbody body = other.GetComponent<Rigidbody>();
-					blocked |= body == null;
+				foreach (Collider other in Overlapping(self, to, e + Vector3.one * skin)) {
 					var pair = self.GetHashCode() < other.GetHashCode() ? (self, other) : (other, self);
-					now.Add(pair);
-					if (!touching.Contains(pair)) {
+					bool overlaps = other.Overlaps(to - e, to + e);
+					if (overlaps && !touching.Contains(pair)) {
+						Rigidbody body = other.GetComponent<Rigidbody>();
 						Vector3 rel = v - (body == null ? Vector3.zero : body.velocity);
 						Host.Collide(self, other, rel);
 						Host.Collide(other, self, -rel);
 					}
+					if (overlaps || touching.Contains(pair)) {
+						now.Add(pair);
+					}
+					blocked |= overlaps && other.GetComponent<Rigidbody>() == null;
 				}
 				if (blocked) {
 					rb.velocity = Vector3.zero;
@@ -110,7 +120,7 @@ namespace UnityEngine {
 			Vector3 d = direction.normalized;
 			float best = maxDistance;
 			foreach (Collider c in Colliders()) {
-				if (c.Overlaps(origin, origin) || !Enter(origin, d, c.min, c.max, out float dist) || dist > best) {
+				if (c.Holds(origin) || !Enter(origin, d, c.min, c.max, out float dist) || dist > best) {
 					continue;
 				}
 				best = dist;

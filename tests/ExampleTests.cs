@@ -9,6 +9,7 @@ public class ExampleTests : Frames {
 		Input.SetAxis("Vertical", 1);
 		Assert.True(Scenes.Until(() => !level.door.locked, 5));
 		Assert.Equal("Lock", level.key.transform.parent.name);
+		Assert.DoesNotContain(level.player.keysound, Playing);
 		Input.SetAxis("Vertical", 0);
 		Input.SetButton("Interact", false);
 		Host.Step(0.02f);

@@ -6,6 +6,13 @@ public abstract class Frames {
 		Host.Reset();
 	}
 
+	// The example's level, once control is handed over.
+	protected static Scenes.Level Ready() {
+		Scenes.Level level = Scenes.Example();
+		Host.Run(1.1f);
+		return level;
+	}
+
 	// Whether a sound with this clip is playing now.
 	protected static bool Playing(AudioClip clip) {
 		return Object.FindObjectsOfType<AudioSource>().Any(s => s.isPlaying && s.clip == clip);
