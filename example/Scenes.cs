@@ -166,16 +166,68 @@ public static class Scenes {
 		return ms;
 	}
 
+	// A lever: SwitchScript on the handle, a child of its swivel.
+	public static SwitchScript Switch(Vector3 at, int barsid) {
+		GameObject swivel = Place("Swivel", at);
+		GameObject handle = Child("Switch handle", swivel, new Vector3(0, 0.3f, 0), "SwitchHandle");
+		handle.AddComponent<Renderer>();
+		handle.AddComponent<ParticleSystem>();
+		var lever = handle.AddComponent<SwitchScript>();
+		lever.barsid = barsid;
+		return lever;
+	}
+
+	public static BarsScript Bars(Vector3 at, int barsid) {
+		GameObject bars = Place("Bars", at, "SlidingBars");
+		bars.AddComponent<AudioSource>().clip = Clip("bars");
+		var script = bars.AddComponent<BarsScript>();
+		script.barsid = barsid;
+		return script;
+	}
+
+	// The final area: the final switch (up) with its beams, light cover and slam, the slay sphere,
+	// the three final crystals and their breaking light, and the final floor with its new one.
+	public static SwitchScript Finale(PlayerScript ps, Vector3 at, int barsid) {
+		SwitchScript lever = Switch(at, barsid);
+		lever.finalswitch = lever.isup = true;
+		lever.transform.parent.localEulerAngles = new Vector3(90, 0, 0);
+		lever.beams1 = Place("Beams 1", at);
+		lever.beams2 = Place("Beams 2", at);
+		lever.beams1.SetActive(false);
+		lever.beams2.SetActive(false);
+		lever.lightcover = Place("Light cover", at).AddComponent<Renderer>();
+		lever.slamsound = lever.gameObject.AddComponent<AudioSource>();
+		lever.slamsound.clip = Clip("slam");
+		GameObject sphere = Place("Slay sphere", Vector3.zero);
+		sphere.AddComponent<SlainScript>();
+		ps.slaysphere = Host.Prefab(sphere);
+		GameObject breaking = Place("Crystal break", Vector3.zero);
+		breaking.AddComponent<Light>();
+		breaking.AddComponent<CrysBreakScript>();
+		ps.crysbreak = Host.Prefab(breaking);
+		for (int i = 0; i < 3; i++) {
+			ps.finalcrystal[i] = Box("Final crystal " + i, at + new Vector3(2 * i - 2, 1, 6), Vector3.one);
+		}
+		ps.finalfloor = Box("Final floor", at + new Vector3(0, -1.5f, 8), new Vector3(4, 1, 4));
+		ps.newfloor = Host.Prefab(Box("New floor", Vector3.zero, new Vector3(4, 1, 4)));
+		return lever;
+	}
+
 	public class Level {
 		public PlayerScript player;
 		public DoorScript door;
 		public GameObject key;
 	}
 
-	// The example's level: a floor, the player, a locked door and its key on the floor.
-	public static Level Example() {
+	// A floor, 20 by 20 with its top at 0, and the player standing in its middle.
+	public static PlayerScript Room() {
 		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20));
-		var level = new Level { player = Player(new Vector3(0, 1, 0)) };
+		return Player(new Vector3(0, 1, 0));
+	}
+
+	// The example's level: a room, a locked door and its key on the floor.
+	public static Level Example() {
+		var level = new Level { player = Room() };
 		level.door = Door(new Vector3(0, level.player.levpoint.position.y, 5), "Key");
 		level.key = Liftable("Key", new Vector3(0, 0.15f, 1.5f));
 		level.key.AddComponent<ImpactScript>();

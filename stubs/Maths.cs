@@ -108,6 +108,7 @@ namespace UnityEngine {
 				float sx = Mathf.Clamp(2 * (w * x - y * z), -1, 1);
 				float ex = Mathf.Asin(sx), ey, ez;
 				if (Mathf.Abs(sx) > 0.9999f) {
+					ex = sx > 0 ? Mathf.PI / 2 : -Mathf.PI / 2;
 					ey = Mathf.Atan2(-2 * (x * z - w * y), 1 - 2 * (y * y + z * z));
 					ez = 0;
 				} else {

@@ -29,7 +29,7 @@ public class VoiceScript : MonoBehaviour {
 
 
 	//clips available in game
-	public AudioClip[] voices = new AudioClip[39];
+	public AudioClip[] voices = new AudioClip[40];
 
 
 	public float playtime = -1f;
