@@ -46,13 +46,19 @@ public static class Scenes {
 		return go;
 	}
 
-	// The player with everything its script is handed, the voice and the subtitle line.
-	public static PlayerScript Player(Vector3 at) {
+	// The voice with its lines, and the subtitle line.
+	public static VoiceScript Voice() {
 		GameObject voice = Place("Voice", Vector3.zero, "Voice");
 		voice.AddComponent<AudioSource>();
-		Sounds(voice.AddComponent<VoiceScript>());
 		Place("Subtitle", Vector3.zero, "Subtitle").AddComponent<TextMesh>();
+		var vs = voice.AddComponent<VoiceScript>();
+		Sounds(vs);
+		return vs;
+	}
 
+	// The player with everything its script is handed, the voice and the subtitle line.
+	public static PlayerScript Player(Vector3 at) {
+		Voice();
 		GameObject player = Place("Player", at, "Player");
 		player.transform.localScale = new Vector3(1, 2, 1);
 		player.AddComponent<Collider>();
@@ -219,10 +225,10 @@ public static class Scenes {
 		public GameObject key;
 	}
 
-	// A floor, 20 by 20 with its top at 0, and the player standing in its middle.
-	public static PlayerScript Room() {
-		Box("Floor", new Vector3(0, -0.5f, 0), new Vector3(20, 1, 20));
-		return Player(new Vector3(0, 1, 0));
+	// A floor, 20 by 20 with its top at the given height, and the player standing in its middle.
+	public static PlayerScript Room(float top = 0) {
+		Box("Floor", new Vector3(0, top - 0.5f, 0), new Vector3(20, 1, 20));
+		return Player(new Vector3(0, top + 1, 0));
 	}
 
 	// The example's level: a room, a locked door and its key on the floor.
