@@ -110,13 +110,14 @@ public static class Scenes {
 		return ps;
 	}
 
-	// The fade-out prefab: a black overlay that starts clear.
-	public static GameObject Fadeout() {
+	// The fade-out prefab, or an inactive fade-out in the scene: a black overlay that starts clear.
+	public static GameObject Fadeout(bool prefab = true) {
 		GameObject fade = Place("Fadeout", Vector3.zero);
 		var fs = fade.AddComponent<FadeoutScript>();
 		fs.fader = Child("Fader", fade, Vector3.zero).AddComponent<Renderer>();
 		fs.fader.material.color = new Color(0, 0, 0, 0);
-		return Host.Prefab(fade);
+		fade.SetActive(prefab);
+		return prefab ? Host.Prefab(fade) : fade;
 	}
 
 	// A locked door with its lock (taking the key named keyname) and its handle.
@@ -217,6 +218,69 @@ public static class Scenes {
 		ps.finalfloor = Box("Final floor", at + new Vector3(0, -1.5f, 8), new Vector3(4, 1, 4));
 		ps.newfloor = Host.Prefab(Box("New floor", Vector3.zero, new Vector3(4, 1, 4)));
 		return lever;
+	}
+
+	// The storybook (or, with finalstory, the credits) on its camera with the music, the narration
+	// on Spotlight, sixteen story and rune lines, the sparkles, the credits and the side images.
+	public static StorybookScript Storybook(bool finalstory) {
+		GameObject cam = Place("Story camera", new Vector3(0, 0, -10));
+		cam.AddComponent<Camera>();
+		AudioSource music = cam.AddComponent<AudioSource>();
+		music.clip = Clip("story music", 200);
+		music.volume = 0;
+		music.Play();
+		var story = cam.AddComponent<StorybookScript>();
+		story.finalstory = finalstory;
+		story.fadeout = Fadeout();
+		Place("Spotlight", Vector3.zero).AddComponent<AudioSource>().clip = Clip("narration", 60);
+		for (int i = 1; i <= 16; i++) {
+			Place("Text Line " + i, Vector3.zero).AddComponent<TextMesh>();
+			Place("Rune Line " + i, Vector3.zero).AddComponent<TextMesh>();
+		}
+		Place("Sparkles", Vector3.zero).AddComponent<ParticleSystem>();
+		story.credits = Place("Credits", new Vector3(0, -3, 0)).transform;
+		story.rightimage = Place("Right image", Vector3.zero).transform;
+		story.leftimage = Place("Left image", Vector3.zero).transform;
+		foreach (Transform image in new[] { story.rightimage, story.leftimage }) {
+			image.gameObject.AddComponent<Renderer>().material.color = new Color(0.25f, 0.25f, 0.25f, 0);
+		}
+		for (int i = 0; i < 9; i++) {
+			story.extraimg[i] = new Material { name = "Image " + i, color = new Color(0.25f, 0.25f, 0.25f, 0) };
+		}
+		return story;
+	}
+
+	// The epilogue: the drifting view with its sound, the enemy with its eyes, body and sound, and
+	// the inactive fade-out.
+	public static EpilogueScript Epilogue() {
+		GameObject view = Place("Epilogue", Vector3.zero);
+		view.AddComponent<AudioSource>().clip = Clip("epilogue", 30);
+		var epilogue = view.AddComponent<EpilogueScript>();
+		epilogue.miasma = Place("Miasma", new Vector3(0, 0, 20)).transform;
+		epilogue.miasma.localScale = Vector3.zero;
+		epilogue.eye1 = Child("Eye 1", epilogue.miasma.gameObject, Vector3.zero).AddComponent<ParticleSystem>();
+		epilogue.eye2 = Child("Eye 2", epilogue.miasma.gameObject, Vector3.zero).AddComponent<ParticleSystem>();
+		epilogue.body = epilogue.miasma.gameObject.AddComponent<ParticleSystem>();
+		epilogue.finalsound = epilogue.miasma.gameObject.AddComponent<AudioSource>();
+		epilogue.finalsound.volume = 0;
+		epilogue.fadeitout = Fadeout(false);
+		return epilogue;
+	}
+
+	// The wake-up over the player: its camera with eyelid, black bars and blur. The level hands
+	// control over through the wake-up, not after menabletime.
+	public static WakeupScript Wakeup(PlayerScript ps) {
+		ps.menabletime = 0;
+		var wakeup = Place("Wake-up", ps.transform.position).AddComponent<WakeupScript>();
+		GameObject cam = Child("Wake-up camera", wakeup.gameObject, new Vector3(0, 0.5f, 0));
+		wakeup.wakeupcam = cam.AddComponent<Camera>();
+		wakeup.blurred = cam.AddComponent<BlurEffect>();
+		wakeup.eyelid = Child("Eyelid", cam, new Vector3(0, 0, 0.3f)).transform;
+		wakeup.eyelid.localScale = new Vector3(1, 0, 1);
+		wakeup.blackupper = Child("Black upper", cam, Vector3.zero).transform;
+		wakeup.blacklower = Child("Black lower", cam, Vector3.zero).transform;
+		wakeup.wakeupsound = Clip("wake up", 3);
+		return wakeup;
 	}
 
 	public class Level {
