@@ -8,7 +8,7 @@ using UnityEngine;
 public class CharacterMotor : MonoBehaviour {
 	public bool canControl = true;
 	public bool grounded;
-	public float speed = 3;
+	const float speed = 3;
 	float fall;
 
 	void Update() {

@@ -62,9 +62,7 @@ namespace UnityEngine {
 			Application.loadedLevel = index;
 			Application.loadedLevelName = name ?? (index >= 0 && index < levels.Count ? levels[index] : "");
 			Time.timeSinceLevelLoad = 0;
-			if (builders.TryGetValue(index, out Action build) && build != null) {
-				build();
-			}
+			builders.GetValueOrDefault(index)?.Invoke();
 		}
 
 		internal static void Request(int index, string name) {
@@ -103,10 +101,10 @@ namespace UnityEngine {
 			fixedTime += Time.deltaTime;
 			while (fixedTime >= Physics.step - 1e-5f) {
 				fixedTime -= Physics.step;
-				Run("FixedUpdate");
+				Each("FixedUpdate");
 				Physics.Step();
 			}
-			Run("Update");
+			Each("Update");
 			foreach (Coroutine co in coroutines.ToArray()) {
 				if (!co.owner || !co.owner.gameObject.activeInHierarchy) {
 					coroutines.Remove(co);
@@ -137,7 +135,7 @@ namespace UnityEngine {
 			}
 		}
 
-		static void Run(string method) {
+		static void Each(string method) {
 			foreach (MonoBehaviour b in Behaviours().Where(b => b.started && b.enabled)) {
 				if (b) {
 					Call(b, method);

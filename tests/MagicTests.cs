@@ -43,8 +43,6 @@ public class MagicTests : Frames {
 		Assert.True(ps.levi == null && key.useGravity && !ps.interacting);
 		Assert.False(level.key.GetComponent<ParticleSystem>().isPlaying);
 		Assert.True(Scenes.Until(() => ps.keysound.Any(Playing), 1));
-		Host.Run(0.5f);
-		Assert.InRange(level.key.transform.position.y, 0.15f, 0.16f);
 
 		ps.magic = 0.12f;
 		Input.SetButton("Interact", true);

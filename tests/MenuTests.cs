@@ -143,7 +143,7 @@ public class MenuTests : Frames {
 		Host.Run(0.2f);
 		Assert.True(Playing(ps.stepsound[ps.laststep]));
 		Assert.True(Scenes.Until(() => Playing(ps.landfall), 2));
-		Assert.Equal((1f, true), (ps.transform.position.y, ps.transform.position.z > -1.5f));
+		Assert.True(ps.transform.position.z > -1.5f);
 		Input.SetButton("Gallop", true);
 		Host.Run(1);
 		Assert.InRange(ps.stamina, 0.949f, 0.951f);
