@@ -95,8 +95,8 @@ namespace UnityEngine {
 				foreach (Collider other in Overlapping(self, to, e + Vector3.one * skin)) {
 					var pair = self.GetHashCode() < other.GetHashCode() ? (self, other) : (other, self);
 					bool overlaps = other.Overlaps(to - e, to + e);
+					Rigidbody body = other.GetComponent<Rigidbody>();
 					if (overlaps && !touching.Contains(pair)) {
-						Rigidbody body = other.GetComponent<Rigidbody>();
 						Vector3 rel = v - (body == null ? Vector3.zero : body.velocity);
 						Host.Collide(self, other, rel);
 						Host.Collide(other, self, -rel);
@@ -104,7 +104,7 @@ namespace UnityEngine {
 					if (overlaps || touching.Contains(pair)) {
 						now.Add(pair);
 					}
-					blocked |= overlaps && other.GetComponent<Rigidbody>() == null;
+					blocked |= overlaps && body == null;
 				}
 				if (blocked) {
 					rb.velocity = Vector3.zero;
