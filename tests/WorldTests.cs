@@ -27,6 +27,18 @@ public class WorldTests : Frames {
 		Assert.InRange(level.door.transform.localEulerAngles.y, 311, 319);
 		Assert.True(Scenes.Until(() => level.door.dooropen, 0.6f));
 		Assert.True(ps.levi == null && !ps.interacting && !ps.intworld && !level.door.doorswing);
+
+		Vector3 at = level.door.transform.position;
+		foreach (float yaw in new[] { 90f, 180, 270 }) {
+			Object.Destroy(level.door.gameObject);
+			level.door = Scenes.Door(at, "Key");
+			level.door.locked = false;
+			level.door.transform.localEulerAngles = new Vector3(0, yaw, 0);
+			Host.Step(0.02f);
+			Scenes.Press("Interact");
+			Assert.True(Scenes.Until(() => level.door.dooropen, 1.1f));
+			Assert.InRange((level.door.transform.localEulerAngles.y - yaw + 360) % 360, 268, 270);
+		}
 	}
 
 	[Fact]
@@ -107,6 +119,7 @@ public class WorldTests : Frames {
 
 	[Fact]
 	public void WhiteFadeRisesPastZ56AndTheNextLevelLoadsPast62() {
+		Host.Level(5, "level5");
 		Host.Level(4, "level4", () => Scenes.Room().whitefade = Scenes.Place("White fade", Vector3.zero).AddComponent<Renderer>());
 		Host.Open(4);
 		PlayerScript ps = Object.FindObjectsOfType<PlayerScript>()[0];

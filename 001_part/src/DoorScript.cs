@@ -28,7 +28,7 @@ public class DoorScript : MonoBehaviour {
 			DestroyObject(ls.gameObject);
 		}
 		
-		startrot = transform.localRotation.y;
+		startrot = transform.localEulerAngles.y;
 	}
 	
 	// Update is called once per frame
