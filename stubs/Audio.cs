@@ -56,7 +56,7 @@ namespace UnityEngine {
 		}
 	}
 
-	public enum AudioReverbPreset { Off, Cave }
+	public enum AudioReverbPreset { Cave }
 
 	public class AudioReverbFilter : Behaviour {
 		public AudioReverbPreset reverbPreset;

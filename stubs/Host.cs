@@ -17,7 +17,8 @@ namespace UnityEngine {
 		static Dictionary<Object, float> doomed = new Dictionary<Object, float>();
 		static bool loading;
 		static int pendingIndex;
-		static string pendingName;
+		// Components added while a builder builds: their Awakes wait until it returns.
+		static List<Component> unawake;
 		static float fixedTime;
 		internal static int frame;
 
@@ -54,21 +55,41 @@ namespace UnityEngine {
 			builders[index] = build;
 		}
 
-		// Loads a level at once: every object goes, the level's builder builds the new scene.
-		public static void Open(int index, string name = null) {
+		// Loads a level at once: every object goes, the level's builder builds the new scene, and
+		// then the Awakes of what it added run.
+		public static void Open(int index) {
 			foreach (GameObject go in scene.ToArray()) {
 				Remove(go);
 			}
 			Application.loadedLevel = index;
-			Application.loadedLevelName = name ?? (index >= 0 && index < levels.Count ? levels[index] : "");
+			Application.loadedLevelName = Named(index) ? levels[index] : "";
 			Time.timeSinceLevelLoad = 0;
+			unawake = new List<Component>();
 			builders.GetValueOrDefault(index)?.Invoke();
+			List<Component> added = unawake;
+			unawake = null;
+			added.ForEach(Awake);
 		}
 
-		internal static void Request(int index, string name) {
-			loading = true;
-			pendingIndex = index;
-			pendingName = name;
+		static bool Named(int index) {
+			return index >= 0 && index < levels.Count && levels[index] != "";
+		}
+
+		// A level that the host has not named is not loaded.
+		internal static void Request(int index) {
+			if (Named(index)) {
+				loading = true;
+				pendingIndex = index;
+			}
+		}
+
+		// Awake runs at once, or once the builder returns; never on what is out of the scene.
+		internal static void Awake(Component c) {
+			if (unawake != null) {
+				unawake.Add(c);
+			} else if (c && c.gameObject.inScene) {
+				Call(c, "Awake");
+			}
 		}
 
 		// Keeps a template out of the scene: it is only cloned, and never runs.
@@ -106,7 +127,7 @@ namespace UnityEngine {
 			}
 			Each("Update");
 			foreach (Coroutine co in coroutines.ToArray()) {
-				if (!co.owner || !co.owner.gameObject.activeInHierarchy) {
+				if (!co.owner || !co.owner.gameObject.inScene || !co.owner.gameObject.activeInHierarchy) {
 					coroutines.Remove(co);
 				} else if (!co.done && frame >= co.nextFrame && Time.time >= co.wakeAt) {
 					co.Resume();
@@ -124,13 +145,13 @@ namespace UnityEngine {
 			}
 			if (loading) {
 				loading = false;
-				Open(pendingIndex, pendingName);
+				Open(pendingIndex);
 			}
 		}
 
-		// Steps frames of dt until the given scaled seconds have passed.
+		// Steps frames of dt until the given scaled seconds have passed, or the game quits.
 		public static void Run(float seconds, float dt = 0.02f) {
-			for (float t = 0; t < seconds - 1e-4f; t += dt) {
+			for (float t = 0; t < seconds - 1e-4f && !Quitted; t += dt) {
 				Step(dt);
 			}
 		}
@@ -212,7 +233,7 @@ namespace UnityEngine {
 				c.Cloned();
 			}
 			foreach (MonoBehaviour b in map.Values.OfType<MonoBehaviour>()) {
-				Call(b, "Awake");
+				Awake(b);
 			}
 			return copy;
 		}

@@ -37,7 +37,6 @@ namespace UnityEngine {
 		public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
 		public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
 		public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
-		public static Vector3 operator *(float d, Vector3 a) { return a * d; }
 		public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
 
 		public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
@@ -57,8 +56,6 @@ namespace UnityEngine {
 			float angle = Mathf.Acos(dot) * t;
 			return (na * Mathf.Cos(angle) + across * Mathf.Sin(angle)) * (ma + (mb - ma) * t);
 		}
-
-		public override string ToString() { return $"({x:0.00}, {y:0.00}, {z:0.00})"; }
 	}
 
 	public struct Quaternion {

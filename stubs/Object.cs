@@ -74,9 +74,6 @@ namespace UnityEngine {
 		internal bool inScene = true;
 		public string tag = "Untagged";
 
-		public GameObject() : this("New Game Object") {
-		}
-
 		public GameObject(string name) {
 			this.name = name;
 			Attach(new Transform());
@@ -103,7 +100,7 @@ namespace UnityEngine {
 
 		public T AddComponent<T>() where T : Component {
 			T c = (T)Attach(Activator.CreateInstance<T>());
-			Host.Call(c, "Awake");
+			Host.Awake(c);
 			return c;
 		}
 
@@ -160,7 +157,6 @@ namespace UnityEngine {
 		public Transform transform { get { return gameObject.transform; } }
 
 		public override string name { get { return gameObject.name; } set { gameObject.name = value; } }
-		public string tag { get { return gameObject.tag; } set { gameObject.tag = value; } }
 
 		public T GetComponent<T>() where T : Component {
 			return gameObject.GetComponent<T>();

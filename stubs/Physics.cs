@@ -46,8 +46,6 @@ namespace UnityEngine {
 
 	public struct RaycastHit {
 		public Collider collider;
-		public Vector3 point;
-		public float distance;
 	}
 
 	public static class Physics {
@@ -96,7 +94,7 @@ namespace UnityEngine {
 					var pair = self.GetHashCode() < other.GetHashCode() ? (self, other) : (other, self);
 					bool overlaps = other.Overlaps(to - e, to + e);
 					Rigidbody body = other.GetComponent<Rigidbody>();
-					if (overlaps && !touching.Contains(pair)) {
+					if (overlaps && !touching.Contains(pair) && !now.Contains(pair)) {
 						Vector3 rel = v - (body == null ? Vector3.zero : body.velocity);
 						Host.Collide(self, other, rel);
 						Host.Collide(other, self, -rel);
@@ -124,7 +122,7 @@ namespace UnityEngine {
 					continue;
 				}
 				best = dist;
-				hitInfo = new RaycastHit { collider = c, distance = dist, point = origin + d * dist };
+				hitInfo = new RaycastHit { collider = c };
 			}
 			return hitInfo.collider != null;
 		}

@@ -69,9 +69,9 @@ namespace UnityEngine {
 		public static int loadedLevel { get; internal set; }
 		public static string loadedLevelName { get; internal set; } = "";
 
-		// Takes effect after the frame.
-		public static void LoadLevel(int index) { Host.Request(index, null); }
-		public static void LoadLevel(string name) { Host.Request(Host.levels.IndexOf(name), name); }
+		// Takes effect after the frame, if the host named the level.
+		public static void LoadLevel(int index) { Host.Request(index); }
+		public static void LoadLevel(string name) { Host.Request(Host.levels.IndexOf(name)); }
 
 		public static void Quit() { Host.Quitted = true; }
 	}

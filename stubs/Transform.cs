@@ -3,7 +3,7 @@
  * scale, and the world values derived from them.
  */
 namespace UnityEngine {
-	public enum Space { World, Self }
+	public enum Space { Self }
 
 	public class Transform : Component {
 		Vector3 lpos;
@@ -83,7 +83,7 @@ namespace UnityEngine {
 		}
 
 		public void Translate(Vector3 translation, Space relativeTo) {
-			position += relativeTo == Space.Self ? rotation * translation : translation;
+			position += rotation * translation;
 		}
 
 		public void LookAt(Vector3 worldPosition) {

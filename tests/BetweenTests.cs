@@ -5,6 +5,7 @@ public class BetweenTests : Frames {
 
 	[Fact]
 	public void StorybookRevealsItsFourGroupsOnTheNarrationsTimingThenFadesOut() {
+		Host.Level(1, "level1");
 		StorybookScript story = Scenes.Storybook(false);
 		Host.Run(2.4f);
 		Assert.False(story.sparkles.isPlaying);
@@ -34,6 +35,7 @@ public class BetweenTests : Frames {
 
 	[Fact]
 	public void StorybookSkipsOnAClickOnlyOnceTheMusicHasRisen() {
+		Host.Level(1, "level1");
 		StorybookScript story = Scenes.Storybook(false);
 		Host.Run(5);
 		Scenes.PressKey("escape");
@@ -51,6 +53,8 @@ public class BetweenTests : Frames {
 
 	[Fact]
 	public void CreditsTurnTheCameraScrollWithTheImagesTakingTurnsAndLoadTheEpilogueOrWarning() {
+		Host.Level(24, "epilogue");
+		Host.Level(26, "warning");
 		foreach (var (collect, next) in new[] { (14, "epilogue"), (13, "warning") }) {
 			Host.Open(23);
 			StorybookScript story = Scenes.Storybook(true);
@@ -79,7 +83,9 @@ public class BetweenTests : Frames {
 
 	[Fact]
 	public void EpilogueDriftsGrowsTheEnemyStartsItsEyesAndFadesToTheWarning() {
-		Host.Open(24, "epilogue");
+		Host.Level(24, "epilogue");
+		Host.Level(26, "warning");
+		Host.Open(24);
 		EpilogueScript epilogue = Scenes.Epilogue();
 		Host.Run(6);
 		Assert.Equal(6, epilogue.transform.position.z, 1);
@@ -97,6 +103,7 @@ public class BetweenTests : Frames {
 
 	[Fact]
 	public void TimeShieldSlidesAndTurnsWithItsSoundAndLoadsTheWarning() {
+		Host.Level(26, "warning");
 		foreach (string key in new[] { null, "space" }) {
 			Host.Open(25);
 			PlayerPrefs.SetInt("collect", 9);
@@ -119,6 +126,7 @@ public class BetweenTests : Frames {
 
 	[Fact]
 	public void WarningClonesItsFadeoutAfterFourSecondsWhichLoadsTheNextLevel() {
+		Host.Level(4, "level4");
 		Host.Open(3);
 		Scenes.Place("Warning", Vector3.zero).AddComponent<WarningScript>().fadeout = Scenes.Fadeout();
 		Host.Run(3.9f);
@@ -158,6 +166,7 @@ public class BetweenTests : Frames {
 
 	[Fact]
 	public void FaderFadesInTheLevelAndTheFadeoutLoadsTheNextOneExceptInLevel23() {
+		Host.Level(6, "level6");
 		Host.Open(5);
 		PlayerScript ps = Scenes.Room();
 		GameObject fader = Scenes.Place("Fader", Vector3.zero);

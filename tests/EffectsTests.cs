@@ -26,11 +26,17 @@ public class EffectsTests : Frames {
 
 	[Fact]
 	public void LightFlickerLerpsItsIntensityAndWandersWithinItsBounds() {
-		GameObject lamp = Scenes.Place("Lamp", Vector3.zero);
-		lamp.AddComponent<Light>();
-		var flicker = lamp.AddComponent<LightFlicker>();
-		(flicker.minX, flicker.maxX, flicker.minY, flicker.maxY, flicker.minZ, flicker.maxZ) = (1, 2, 3, 4, 5, 6);
-		(flicker.minLightIntensity, flicker.maxLightIntensity) = (0.2f, 0.8f);
+		LightFlicker flicker = null;
+		Host.Level(1, "level1", () => {
+			GameObject torch = Scenes.Place("Lamp", Vector3.zero);
+			torch.AddComponent<Light>();
+			flicker = torch.AddComponent<LightFlicker>();
+			(flicker.minX, flicker.maxX, flicker.minY, flicker.maxY, flicker.minZ, flicker.maxZ) = (1, 2, 3, 4, 5, 6);
+			(flicker.minLightIntensity, flicker.maxLightIntensity) = (0.2f, 0.8f);
+		});
+		Host.Open(1);
+		GameObject lamp = flicker.gameObject;
+		Assert.InRange(flicker.randomizer, 0.2f, 0.8f);
 		Host.Step(0.02f);
 		Assert.True(flicker.waiting);
 		Vector3 target = flicker.randomPosition;

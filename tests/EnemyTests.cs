@@ -39,6 +39,7 @@ public class EnemyTests : Frames {
 		Vector3 seen = ms.transform.position;
 		Host.Run(0.5f);
 		Assert.Equal(3, Vector3.Distance(seen, ms.transform.position), 1);
+		Assert.True(ms.chasemusic.isPlaying && ms.chasemusic.volume > 0.4f && ms.miasmasound.isPlaying);
 
 		ps.transform.position = new Vector3(8, 1.5f, 0);
 		Scenes.Box("Wall", new Vector3(4, 2, 0), new Vector3(1, 3, 20));
@@ -88,7 +89,8 @@ public class EnemyTests : Frames {
 	[Fact]
 	public void KillhereWaypointEndsTheEnemyWithTheLevelsLine() {
 		foreach (var (level, line) in new[] { ("level3", 33), ("level8", 37) }) {
-			Host.Open(3, level);
+			Host.Level(3, level);
+			Host.Open(3);
 			Scenes.Room();
 			MiasmaScript ms = Scenes.Enemy(new Vector3(0, 5, 50), new Vector3(30, 2, 0), new Vector3(33, 2, 0));
 			Object.FindObjectsOfType<WaypointScript>()[1].killhere = true;
@@ -158,6 +160,7 @@ public class EnemyTests : Frames {
 	[Fact]
 	public void TriggersFireOnceInRangeWhileThePlayerHasControl() {
 		Host.Level(1, "level1", () => Scenes.Room());
+		Host.Level(2, "level2");
 		Host.Open(1);
 		PlayerScript ps = Object.FindObjectsOfType<PlayerScript>()[0];
 		MiasmaScript ms = Scenes.Enemy(new Vector3(0, 5, 50), new Vector3(0, 2, 50));

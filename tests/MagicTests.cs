@@ -55,11 +55,12 @@ public class MagicTests : Frames {
 	[Fact]
 	public void ParchmentOpensTheReadCameraWithItsLinesAndCountsTheFirstRead() {
 		PlayerScript ps = Ready().player;
-		ParchmentScript parchment = Scenes.Parchment(new Vector3(0, 1.2f, 1), 34);
+		Scenes.Parchment(new Vector3(0, 1.2f, 1), 34);
+		Scenes.Parchment(new Vector3(5, 1.2f, 1), 35);
 		Host.Step(0.02f);
 		Scenes.Press("Interact");
 		Assert.True(ps.reading && ps.readcam.enabled && !ps.cm.canControl);
-		Assert.Equal(Enumerable.Range(1, 12).Select(i => "rune line " + i), parchment.textlines.Select(t => t.text));
+		Assert.Equal(Enumerable.Range(1, 12).Select(i => "rune line " + i), GameObject.FindGameObjectsWithTag("Parchline").Select(l => l.GetComponent<TextMesh>().text));
 		Assert.Equal((1, 34), (PlayerPrefs.GetInt("collect", 0), ps.vs.lastsaying));
 		Scenes.Press("Interact");
 		Assert.False(ps.reading || ps.readcam.enabled);

@@ -39,6 +39,8 @@ public class MenuTests : Frames {
 
 	[Fact]
 	public void MainMenuHandlersSwitchPanelsSaveSettingsAndLoad() {
+		Host.Level(1, "level1");
+		Host.Level(8, "level8");
 		MainMenuScript menu = Scenes.Menu();
 		PlayerPrefs.SetInt("continue", 8);
 		Host.Step(0.02f);
@@ -155,7 +157,12 @@ public class MenuTests : Frames {
 		Assert.InRange(ps.stamina, 0.949f, 0.951f);
 		Host.Run(1);
 		Assert.True(ps.stamina > 0.96f);
+		float y = ps.transform.position.y;
 		Scenes.Press("Jump");
 		Assert.True(Playing(ps.jumpsound));
+		Host.Run(0.3f);
+		Assert.True(ps.transform.position.y > y + 0.5f);
+		Assert.True(Scenes.Until(() => Playing(ps.landfall), 1));
+		Assert.Equal(y, ps.transform.position.y, 3);
 	}
 }
