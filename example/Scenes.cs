@@ -23,6 +23,16 @@ public static class Scenes {
 		}
 	}
 
+	// A sound that loops from the level's load, silent until a script raises it.
+	static AudioSource Loop(GameObject go, string name) {
+		AudioSource source = go.AddComponent<AudioSource>();
+		source.clip = Clip(name, 30);
+		source.loop = true;
+		source.volume = 0;
+		source.Play();
+		return source;
+	}
+
 	public static GameObject Place(string name, Vector3 at, string tag = "Untagged") {
 		var go = new GameObject(name) { tag = tag };
 		go.transform.position = at;
@@ -56,7 +66,8 @@ public static class Scenes {
 		return vs;
 	}
 
-	// The player with everything its script is handed, the voice and the subtitle line.
+	// The player with everything its script is handed, the voice and the subtitle line, and the read
+	// camera with its twelve reading lines.
 	public static PlayerScript Player(Vector3 at) {
 		Voice();
 		GameObject player = Place("Player", at, "Player");
@@ -73,7 +84,11 @@ public static class Scenes {
 		ps.ml2 = cam.AddComponent<MouseLook>();
 		ps.levpoint = Child("Levpoint", cam, new Vector3(0, 0, 1.5f)).transform;
 		Child("HudCam", cam, Vector3.zero, "HudCam").AddComponent<Camera>().enabled = false;
-		Place("Parchcam", new Vector3(0, -100, 0), "Parchcam").AddComponent<Camera>().enabled = false;
+		GameObject readcam = Place("Parchcam", new Vector3(0, -100, 0), "Parchcam");
+		readcam.AddComponent<Camera>().enabled = false;
+		for (int i = 1; i <= 12; i++) {
+			Child("Line" + i, readcam, new Vector3(0, -0.1f * i, 1), "Parchline").AddComponent<TextMesh>();
+		}
 		GameObject spell = Child("Light spell", cam, new Vector3(0, 0, 0.5f));
 		Light light = spell.AddComponent<Light>();
 		light.enabled = false;
@@ -141,32 +156,30 @@ public static class Scenes {
 		return body;
 	}
 
-	// A parchment with its twelve rune lines, and the twelve reading lines before the read camera.
+	// A parchment with its twelve rune lines.
 	public static ParchmentScript Parchment(Vector3 at, int pickupquote) {
 		GameObject parchment = Box("Parchment", at, new Vector3(0.3f, 0.05f, 0.3f), "Interactable");
 		var script = parchment.AddComponent<ParchmentScript>();
 		script.pickupquote = pickupquote;
-		Transform readcam = GameObject.FindGameObjectWithTag("Parchcam").transform;
 		for (int i = 1; i <= 12; i++) {
 			Child("Line" + i, parchment, Vector3.zero, "Runeline").AddComponent<TextMesh>().text = "rune line " + i;
-			Child("Line" + i, readcam.gameObject, new Vector3(0, -0.1f * i, 1), "Parchline").AddComponent<TextMesh>();
 		}
 		return script;
 	}
 
-	// The enemy with its eyes, chase music and sound, and its waypoints in order.
+	// The enemy with its music, its eyes with the chase music, its sound, and its waypoints in order.
 	public static MiasmaScript Enemy(Vector3 at, params Vector3[] waypoints) {
 		GameObject enemy = Place("Miasma", at, "Miasma");
 		enemy.AddComponent<Renderer>();
 		enemy.AddComponent<ParticleSystem>();
-		enemy.AddComponent<AudioSource>();
+		Loop(enemy, "main music");
 		var ms = enemy.AddComponent<MiasmaScript>();
 		GameObject eyes = Child("Fiery eyes", enemy, Vector3.zero);
-		eyes.AddComponent<AudioSource>();
+		Loop(eyes, "chase music");
 		ms.fieryeyes = eyes.transform;
 		ms.eye1 = Child("Eye 1", eyes, Vector3.zero).AddComponent<ParticleSystem>();
 		ms.eye2 = Child("Eye 2", eyes, Vector3.zero).AddComponent<ParticleSystem>();
-		ms.miasmasound = Child("Miasma sound", enemy, Vector3.zero).AddComponent<AudioSource>();
+		ms.miasmasound = Loop(Child("Miasma sound", enemy, Vector3.zero), "miasma sound");
 		for (int i = 0; i < waypoints.Length; i++) {
 			Place("Waypoint " + i, waypoints[i], "Waypoint").AddComponent<WaypointScript>().wpid = i;
 		}
