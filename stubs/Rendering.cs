@@ -35,7 +35,7 @@ namespace UnityEngine {
 		// Enabled, active, and inside the view cone of an enabled camera.
 		public bool isVisible {
 			get {
-				return enabled && gameObject.inScene && gameObject.activeInHierarchy
+				return enabled && gameObject.activeInHierarchy
 					&& FindObjectsOfType<Camera>().Any(c => c.enabled && c.Sees(transform.position));
 			}
 		}

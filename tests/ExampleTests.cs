@@ -1,8 +1,7 @@
 public class ExampleTests : Frames {
 	[Fact]
 	public void KeyCarriedIntoTheLockUnlocksTheDoorAndTheHandleSwingsItOpen() {
-		Scenes.Level level = Scenes.Example();
-		Host.Run(1.1f);
+		Scenes.Level level = Ready();
 		Input.SetButton("Interact", true);
 		Host.Run(0.5f);
 		Assert.Same(level.key, level.player.levi);
