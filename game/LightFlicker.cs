@@ -33,12 +33,12 @@ public class LightFlicker : MonoBehaviour
 		moveDelay = 1;
 	}
 	
-	public  new virtual void Awake()
+	public virtual void Awake()
 	{
 		initiate_intensity();
 	}
 	
-	public  new virtual void Update()
+	public virtual void Update()
 	{
 		if (!waiting)
 		{
@@ -46,7 +46,7 @@ public class LightFlicker : MonoBehaviour
 		}
 		else
 		{
-			GetComponent<Light>().transform.localPosition = Vector3.Slerp(transform.localPosition, randomPosition, Time.deltaTime * 1);
+			transform.localPosition = Vector3.Slerp(transform.localPosition, randomPosition, Time.deltaTime);
 		}
 	}
 	
@@ -59,11 +59,10 @@ public class LightFlicker : MonoBehaviour
 	{
 		randomizer = Random.Range(minLightIntensity, maxLightIntensity);
 		float r = Random.Range(minFlickerSpeed, maxFlickerSpeed);
-		float temp = r;
 		float t = 0;
 		while (t < 1f)
 		{
-			t += Time.deltaTime / temp;
+			t += Time.deltaTime / r;
 			GetComponent<Light>().intensity = Mathf.Lerp(Light_Temp, randomizer, t);
 			yield return null;
 		}

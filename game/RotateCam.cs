@@ -10,7 +10,7 @@ public class RotateCam : MonoBehaviour
 		rotationSpeed = 90f;
 	}
 	
-	public  new virtual void Update()
+	public virtual void Update()
 	{
 		transform.Rotate(0, rotationSpeed * Time.deltaTime, 0);
 	}
