@@ -36,7 +36,7 @@ public class Block : MonoBehaviour {
 	}
 
 	IEnumerator crush_brock(){
-		Instantiate (broken, gameObject.transform.position, broken.transform.rotation);	
+		Instantiate (broken, transform.position, broken.transform.rotation);	
 				Destroy (gameObject, 0.1f);
 				yield return null;
 				

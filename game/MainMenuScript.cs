@@ -95,7 +95,7 @@ public class MainMenuScript : MonoBehaviour {
 		// Defaults apply only when a key is missing, and each missing key is written so later
 		// reads find it.
 		if(PlayerPrefs.HasKey("msense")){
-			msense.value = (float)(PlayerPrefs.GetInt("msense", 10));
+			msense.value = PlayerPrefs.GetInt("msense", 10);
 			
 		}else{
 			msense.value = 10f;

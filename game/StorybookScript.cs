@@ -69,11 +69,11 @@ public class StorybookScript : MonoBehaviour {
 		storyteller = GameObject.Find("Spotlight").GetComponent<AudioSource>();
 		// Every line from 1 to 16 must exist by name, or Find returns null and GetComponent
 		// throws; story lines start hidden and runes at 0.75, the fade target used below.
-		for (var i = 0; (i<=15); i++) {
-			var l = GameObject.Find("Text Line " + (i+1).ToString(	));
+		for (var i = 0; i<=15; i++) {
+			var l = GameObject.Find("Text Line " + (i+1).ToString());
 			storylines[i] = l.GetComponent<TextMesh>();
 			storylines[i].color = new Color(0, 0, 0, 0);
-			l = GameObject.Find("Rune Line " + (i+1).ToString(	));
+			l = GameObject.Find("Rune Line " + (i+1).ToString());
 			runelines[i] = l.GetComponent<TextMesh>();
 			runelines[i].color = new Color(0, 0, 0, 0.75f);
 		}

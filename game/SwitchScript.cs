@@ -80,7 +80,7 @@ public class SwitchScript : MonoBehaviour {
 			ms = GameObject.FindGameObjectWithTag("Miasma").GetComponent<MiasmaScript>();
 		}
 		// The pivot is the parent transform, so this component must sit on a child object.
-		swivel = gameObject.transform.parent.transform;
+		swivel = transform.parent;
 		BarsScript currbars = null;
 		GameObject[] allbars = GameObject.FindGameObjectsWithTag("SlidingBars");
 		bs = new BarsScript[5];

@@ -20,8 +20,8 @@ public class fire : MonoBehaviour {
 				ball.transform.localScale = Vector3.one * 1.5f;
 			
 				ball.transform.localPosition =transform.position;
-				ball.gameObject.AddComponent<Rigidbody> ();
-				ball.transform.GetComponent<Rigidbody> ().AddForce (new Vector3 (Random.Range(-100,100), 0, 1000));
+				ball.AddComponent<Rigidbody> ();
+				ball.GetComponent<Rigidbody> ().AddForce (new Vector3 (Random.Range(-100,100), 0, 1000));
 				
 				yield return new WaitForSeconds (1.0f);
 			}
