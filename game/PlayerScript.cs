@@ -453,25 +453,25 @@ public class PlayerScript : MonoBehaviour
 								{
 									if (Input.GetButtonDown("Interact"))
 									{
-										ParchmentScript ps = interobj.GetComponent<ParchmentScript>();
+										ParchmentScript parchscr = interobj.GetComponent<ParchmentScript>();
 
 										reading = true;
 										cm.canControl = false;
 										ml1.enabled = false;
 										ml2.enabled = false;
 
-										ps.SetAllText();
+										parchscr.SetAllText();
 
 										readcam.enabled = true;
 										AudioSource.PlayClipAtPoint(spellstart,transform.position);
 										
-										if (!ps.readonce)
+										if (!parchscr.readonce)
 										{
 											AudioSource.PlayClipAtPoint(interest1,transform.position);
 											PlayerPrefs.SetInt("collect",PlayerPrefs.GetInt("collect",0)+1);
 										}
 
-										ps.readonce = true;
+										parchscr.readonce = true;
 									}
 								}
 								else if (!interobj.GetComponent<Rigidbody>().isKinematic)
