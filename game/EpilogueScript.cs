@@ -36,7 +36,7 @@ public class EpilogueScript : MonoBehaviour {
 			finalsound.volume = (Time.timeSinceLevelLoad-12f)/ 2f;
 		}else if(Time.timeSinceLevelLoad>=16 && !triggerpoint){
 			body.startSize = 2f;
-			miasma.localScale = new Vector3(1f,1f,1f);
+			miasma.localScale = Vector3.one;
 			finalsound.volume = 1f;
 			triggerpoint=true;
 			eye1.Play();

@@ -18,7 +18,7 @@ public class LockScript : MonoBehaviour {
 				go.GetComponent<Rigidbody>().isKinematic=true;
 				go.transform.parent = transform;
 				go.transform.position = transform.position;
-				go.transform.localEulerAngles = new Vector3(0,0,0);
+				go.transform.localEulerAngles = Vector3.zero;
 				
 				go.GetComponent<ParticleSystem>().Stop();
 				go.GetComponent<ParticleSystem>().Clear();

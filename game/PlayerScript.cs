@@ -200,7 +200,7 @@ public class PlayerScript : MonoBehaviour
 
 		if (levi != null && !intworld)
 		{
-			levi.GetComponent<Rigidbody>().velocity = new Vector3(0.0f,0.0f,0.0f);
+			levi.GetComponent<Rigidbody>().velocity = Vector3.zero;
 			levi.GetComponent<Rigidbody>().useGravity = true;
 			levi.GetComponent<ParticleSystem>().Stop();
 			levi.GetComponent<ParticleSystem>().Clear();
@@ -544,7 +544,7 @@ public class PlayerScript : MonoBehaviour
 					else if (magic <= 0.0f)
 					{
 						if (levi != null) {
-							levi.GetComponent<Rigidbody>().velocity = new Vector3(0.0f,0.0f,0.0f);
+							levi.GetComponent<Rigidbody>().velocity = Vector3.zero;
 							levi.GetComponent<Rigidbody>().useGravity = true;
 							
 							levi.GetComponent<ParticleSystem>().Stop();
@@ -569,7 +569,7 @@ public class PlayerScript : MonoBehaviour
 					}
 				}
 				if (Input.GetButtonUp("Interact") && !intworld && levi != null) {
-					levi.GetComponent<Rigidbody>().velocity = new Vector3(0.0f,0.0f,0.0f);
+					levi.GetComponent<Rigidbody>().velocity = Vector3.zero;
 					levi.GetComponent<Rigidbody>().useGravity = true;
 					
 					levi.GetComponent<ParticleSystem>().Stop();

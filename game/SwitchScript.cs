@@ -139,7 +139,7 @@ public class SwitchScript : MonoBehaviour {
 				}
 				else
 				{
-					swivel.localEulerAngles = new Vector3(0,0,0);
+					swivel.localEulerAngles = Vector3.zero;
 					inoperation = false;
 					isup = false;
 					if (finalswitch == false)
